@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[AddComponentMenu("2D Toolkit/Demo/tk2dDemoReloadController")]
+public class tk2dDemoReloadController : MonoBehaviour {
+
+	void Reload() {
+		// Reloads the active scene by its build index, resetting every object in it.
+		Application.LoadLevel(Application.loadedLevel);
+	}
+}
