@@ -107,6 +107,7 @@ public class Body : MonoBehaviour
 		info.Init();
 		statusManager.Init();
 		dead = false;
+		shadow.SetActive(true);
 		hpMax = new PropertyFloat(info.hp.IntValue);
 		atk = new PropertyFloat(info.atk.IntValue);
 		def = new PropertyFloat(info.def.IntValue);
@@ -140,6 +141,7 @@ public class Body : MonoBehaviour
 	public void CreateBone()
 	{
 		bone = ResHelper.SpawnBone(boneName);
+		bone.mMeshColor = Color.white;
 		var gdPos = ResHelper.Instance.bonePoses[boneName + "_GD"];
 		dm.localPosition = ResHelper.Instance.bonePoses[boneName + "_DM"] - gdPos;
 		bonePos.localScale = new Vector3(0.015f, 0.015f, 1);
@@ -231,7 +233,7 @@ public class Body : MonoBehaviour
 		cards.Add(CardInfo.DrawStandardCard(standardCardImage, modeCardImage, standardCardName, modeCardName, anim1, anim2, info.desc.comboAnim));
 	}
 
-	public HitResult AttackByExtraValue(Body target, float extraDmg, IEnumerator afterEffect = null)
+	public HitResult AttackByExtraValue(Body target, float extraDmg = 0, IEnumerator afterEffect = null)
 	{
 		// propBonus scales bonus damage only for non-heroes.
 		if (!info.desc.isHero) {
@@ -443,7 +445,7 @@ public class Body : MonoBehaviour
 		inAnim--;
 	}
 
-	public IEnumerator Damage(float dmg, float rate, bool pierce = false)
+	public IEnumerator Damage(float dmg, float rate = 1, bool pierce = false)
 	{
 		return Damage(dmg, rate, info.desc.wSound, pierce);
 	}

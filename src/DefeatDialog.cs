@@ -7,6 +7,8 @@ public class DefeatDialog : MonoBehaviour {
     public GameObject button;
 
     IEnumerator OnEnter() {
+        // Button 0 retries the scene, button 1 goes back to the menus.
+        GetComponent<Dialog>().onClose = menu => Menus.GetPrevMenu<PrepareMenu>().EndBattle(((Dialog)menu).selectedIndex == 0);
         // Title and button start collapsed in height so they can grow open.
         lostTitle.transform.localScale = new Vector3(1, 0, 1);
         lostTitle.transform.localPosition = Vector3.zero;

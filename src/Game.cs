@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Holoville.HOTween;
-using com.lanvanor.core;
 using Lanroro;
 
 
@@ -390,7 +389,7 @@ public class Game : Singleton<Game>{
 		int gems = 0;
 		foreach(ItemInfo info in shopMenu.selectedItemInfos){
 			money += info.money;
-			gems += gems;
+			gems += info.diamond;
 		}
 		
 		// If the player cannot afford the whole selection nothing is bought and no analytics event

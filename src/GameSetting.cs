@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using BattleResult = Data.BattleResult;
 
 /// <summary>
 /// selectedIndex 1 means resume, and 0 means leave the dungeon after confirmation.
@@ -11,6 +10,7 @@ public class GameSetting : Menu
     public void OnClickRight()
     {
         selectedIndex = 1;
+        Time.timeScale = 1;
         Back();
     }
     
@@ -19,7 +19,7 @@ public class GameSetting : Menu
         var dialog = Menus.NewMenu<NormalDialog>();
         dialog.Set(Languege.GetString("ExitDungeonTitle"), Languege.GetString("ExitDungeon"), Languege.GetString("Yes"), Languege.GetString("No"));
         // Leaves only when the dialog's first button is chosen. Otherwise this menu stays open.
-        dialog.onClose += (Menu m) => { if (dialog.selectedIndex == 0) { selectedIndex = 0; Back(); } };
+        dialog.onClose += (Menu m) => { if (dialog.selectedIndex == 0) { selectedIndex = 0; Back(); Menus.GetPrevMenu<PrepareMenu>().EndBattle(false); } };
         dialog.SetAnim(MenuAnimType.moveIn, MenuAnimType.moveOut);
         Menus.Show(dialog);
     }

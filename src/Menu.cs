@@ -3,17 +3,6 @@ using System.Collections;
 using Holoville.HOTween;
 
 /// <summary>
-/// Menu Animation Type
-/// </summary>
-public enum MenuAnimType {
-    none,
-    scaleIn,
-    scaleOut,
-    moveIn,
-    moveOut,
-}
-
-/// <summary>
 /// Base for stacked menus; prevMenu links form the back stack, and animations are one-shot
 /// enumerators.
 /// </summary>

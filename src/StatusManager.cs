@@ -120,7 +120,7 @@ public class StatusManager : MonoBehaviour
 		}
 	}
 	
-	public IEnumerator AddStatus(StatusType type, int turns, Func<Body, IEnumerator> onTick, Action<Body> onRemove, Action<Body> onBegin = null)
+	public IEnumerator AddStatus(StatusType type, int turns, Func<Body, IEnumerator> onTick = null, Action<Body> onRemove = null, Action<Body> onBegin = null)
 	{
 		Status status = statuses.Find((s) => { return s.type == type; });
 		if (status == null) 

@@ -82,14 +82,14 @@ public class TimeClient : SingletonAuto<TimeClient> {
 	
 	IEnumerator DoGetServerTime(Action<DateTime, string> onDone)
 	{
-		WWW www = new WWW(serverTimeUrl);
+		WWW www = new WWW(Environment.GetEnvironmentVariable("GAME_TIME_SERVER") ?? serverTimeUrl);
 		
 		yield return www;
 		yield return new WaitForSeconds(1);
 		
 		if (!string.IsNullOrEmpty(www.error))
 		{
-			www = new WWW(serverTimeUrl2);
+			www = new WWW(Environment.GetEnvironmentVariable("GAME_TIME_SERVER") ?? serverTimeUrl2);
 			yield return www;
 			yield return new WaitForSeconds(1);
 		}

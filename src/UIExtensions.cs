@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public static class UIExtensions 
 {
-	public static void PlayCrossFade(this SmoothMoves.BoneAnimation bone, string animName, float time)
+	public static void PlayCrossFade(this SmoothMoves.BoneAnimation bone, string animName, float time = 0.1f)
 	{
 		if (bone.isPlaying) 
 		{
@@ -96,7 +96,7 @@ public static class UIExtensions
 		return updater;
 	}
 	
-	public static Tweener FadeOut(Transform go, float duration, EaseType easeType = EaseType.EaseOutSine)
+	public static Tweener FadeOut(this Transform go, float duration, EaseType easeType = EaseType.EaseOutSine)
 	{
 		Action<float> updater = GetAlphaUpdater(go);
 
@@ -113,7 +113,7 @@ public static class UIExtensions
 		yield return Singleton<AnimHelper>.Instance.StartCoroutine(FadeOut(go, duration, easeType).WaitForCompletion());
 	}
 	
-	public static void UpdateAlpha(Transform go, float value, bool reset = false)
+	public static void UpdateAlpha(this Transform go, float value, bool reset = false)
 	{
 		Action<float> updater = GetAlphaUpdater(go, reset);
 		updater(value);

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Lanroro;
 using Model;
-using MiniJSON;
 using Soomla.Store;
 
 /// <summary>

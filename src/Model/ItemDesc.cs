@@ -27,7 +27,7 @@ namespace Model
         public float[] valuePlus;
         public EffectType useEffect;
         public float useValue;
-        public EffectType carryEffect;
+        public items_carry_effect carryEffect;
         public float carryValue;
         public int unlockLvl;
         public bool byDiamond;
