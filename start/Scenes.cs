@@ -19,5 +19,8 @@ public static partial class Scenes
         BuildBattle(menus);
         BuildSkills(menus);
         BuildGuides(menus);
+        var videos = Build.Add<RewardVideos>("RewardVideos");
+        videos.rewardGems = 5;
+        videos.rewardCoins = 100;
     }
 }

@@ -1,0 +1,140 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class ServicesTests
+{
+    /// <summary>
+    /// The time server stand-in on a free port of this machine, signing with the given key.
+    /// </summary>
+    sealed class TimeServer : IDisposable
+    {
+        readonly Process process;
+        public readonly string Url;
+
+        public TimeServer(string key)
+        {
+            var port = FreePort();
+            var dll = Path.Combine(AppContext.BaseDirectory, "TimeServer.dll");
+            process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " " + key) { RedirectStandardOutput = true });
+            process.StandardOutput.ReadLine();
+            Url = "http://127.0.0.1:" + port + "/time";
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static bool? Sync(string url, bool quiet)
+    {
+        Environment.SetEnvironmentVariable("GAME_TIME_SERVER", url);
+        World.Start();
+        Engine.Run(1);
+        bool? result = null;
+        TimeClient.Instance.SyncTime(ok => result = ok, quiet);
+        Assert.Equal(quiet, !Menus.Instance.menus["LoadingMenu"].gameObject.activeSelf);
+        Engine.Run(3);
+        Environment.SetEnvironmentVariable("GAME_TIME_SERVER", null);
+        return result;
+    }
+
+    [Fact]
+    public void SyncTimeTakesTheSignedServerTime()
+    {
+        using (var server = new TimeServer(TimeClient.key))
+        {
+            Assert.True(Sync(server.Url, false));
+        }
+        Assert.InRange(UserData.Instance.timeMgr.serverTime, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        Assert.False(Menus.Instance.menus["NormalDialog"].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ABadSignatureOrNoServerIsAnError()
+    {
+        using (var server = new TimeServer("another key"))
+        {
+            Assert.False(Sync(server.Url, false));
+        }
+        var dialog = Menus.Instance.menus["NormalDialog"].GetComponent<NormalDialog>();
+        Assert.True(dialog.gameObject.activeSelf);
+        Assert.Equal("Unknown Error", dialog.descriptionText.text);
+        Assert.Equal(DateTime.MinValue, UserData.Instance.timeMgr.serverTime);
+
+        // Quiet: no loading menu and no dialog.
+        Assert.False(Sync("http://127.0.0.1:" + FreePort() + "/time", true));
+        Assert.False(Menus.Instance.menus["NormalDialog"].gameObject.activeSelf);
+        Assert.Equal(DateTime.MinValue, UserData.Instance.timeMgr.serverTime);
+    }
+
+    [Fact]
+    public void ADailyGemsPurchaseIsRecordedAndFillsThirtyGems()
+    {
+        var save = World.Start();
+        var gems = UserData.Instance.diamond;
+        StoreEvents.RaiseMarketPurchase(IAPAssets.DAILY_GEMS_ID);
+        Assert.Equal(gems + 30, UserData.Instance.diamond);
+        Assert.Contains(IAPAssets.DAILY_GEMS_ID, File.ReadAllText(Path.Combine(save, "userdata.bin")));
+        Assert.Equal("$0.99", new MarketItem("x", 0.99).GetPriceString());
+    }
+
+    [Fact]
+    public void BalancesRefuseWhatIsShortAndTellTheMenus()
+    {
+        World.Start();
+        var updates = 0;
+        UserData.onMoneysUpdate = () => updates++;
+        Assert.False(UserData.Instance.ConsumeTicket(6));
+        Assert.Equal(5, UserData.Instance.ticket);
+        Assert.True(UserData.Instance.ConsumeTicket(5));
+        Assert.Equal(0, UserData.Instance.ticket);
+        Assert.Equal(1, updates);
+        UserData.onMoneysUpdate = null;
+    }
+
+    [Fact]
+    public void ACachedRewardVideoGrantsItsRewards()
+    {
+        var save = Play.NewSave();
+        var output = Play.Run(save, "click GameStart\nsend RewardVideos Show\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow", network: "lan");
+        var screen = Play.Screen(output);
+        Assert.Contains("Menus/MainMenu/Content/Coins \"9363736\"", screen);
+        Assert.Contains("Menus/MainMenu/Content/Diamonds \"363641\"", screen);
+
+        // Off a LAN nothing is cached, so nothing is shown or granted.
+        screen = Play.Screen(Play.Run(Play.NewSave(), "click GameStart\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow"));
+        Assert.Contains("Menus/MainMenu/Content/Coins \"9363636\"", screen);
+    }
+
+    [Fact]
+    public void AReviewIsRewardedOnceWithATip()
+    {
+        var save = Play.NewSave();
+        Play.Run(save, "quit");
+        Play.EditSave(save, json => json.Replace("\"reviewing\":false", "\"reviewing\":true"));
+        var screen = Play.Screen(Play.Run(save, "click GameStart\nwait 1\nshow"));
+        Assert.Contains("Tips/Text \"Get Gems x 100\"", screen);
+        Assert.Contains("Menus/MainMenu/Content/Diamonds \"363736\"", screen);
+        screen = Play.Screen(Play.Run(save, "click GameStart\nwait 1\nshow"));
+        Assert.DoesNotContain("Get Gems", screen);
+        Assert.Contains("Menus/MainMenu/Content/Diamonds \"363736\"", screen);
+    }
+}
