@@ -47,6 +47,10 @@ public class BattleShopMenu : Menu {
 		Refresh();
 	}
 
+	public void OnFocus() {
+		GuideDefines.pEnterShopMenu.Apply(gameObject);
+	}
+
 	int money { get { int n = 0; selectedItemInfos.ForEach(i => n += i.money); return n; } }
 	int diamond { get { int n = 0; selectedItemInfos.ForEach(i => n += i.diamond); return n; } }
 

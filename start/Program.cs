@@ -63,8 +63,9 @@ public static class Program
                 {
                     return "unknown key: " + arg + "\n";
                 }
+                // Down, up, and the frame in which the menus take the new focus.
                 Engine.KeyPress(KeyCode.Escape);
-                Engine.Run(2f / 30);
+                Engine.Run(3f / 30);
                 return string.Empty;
             case "wait":
                 Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));

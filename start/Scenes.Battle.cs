@@ -30,8 +30,8 @@ public static partial class Scenes
         Build.Button("BackButton", content, -8, 4, prepare.Back);
         BattleParts.Caption(Build.Button("StartButton", content, 6, -4, prepare.OnClickStart).transform, "Start");
         prepare.titleText = Build.UIText("Title", content, 0, 4);
-        Build.Image("TicketIcon", content, "icon-ticket", 2.5f, 4);
         prepare.ticketText = Build.UIText("Ticket", content, 3.2f, 4);
+        Build.Image("TicketIcon", prepare.ticketText.transform, "icon-ticket", -0.7f, 0);
         prepare.coinsLabel = BattleParts.UILabel("Coins", content, 6, 4, "icon-coins");
         prepare.diamondsLabel = BattleParts.UILabel("Gems", content, 6, 3, "icon-gems");
         prepare.itemsWindow = BattleParts.Window("Items", content, -6, 0.5f, 3);

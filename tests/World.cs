@@ -14,6 +14,20 @@ public static class World
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", save);
         Engine.Reset();
         typeof(UserData).GetField("file", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Languege.STRINGS = null;
+        // Guide points and events are static: guides of an earlier game must not answer them.
+        foreach (var field in typeof(GuideDefines).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            if (field.FieldType == typeof(GuidePoint))
+            {
+                field.SetValue(null, new GuidePoint());
+            }
+        }
+        GuideDefines.dynamicGuidePoints.Clear();
+        GuideDefines.onEnterMenu = go => { };
+        GuideDefines.onHeroLevelUp = hero => { };
+        GuideDefines.onNewTurn = () => { };
+        GuideDefines.onFeatureUnlock = (feature, go) => { };
         Soomla.Store.StoreEvents.OnCurrencyBalanceChanged = null;
         Soomla.Store.StoreEvents.OnMarketPurchase = null;
         ChartboostSDK.Chartboost.didDisplayRewardedVideo = null;
