@@ -51,6 +51,14 @@ public static class Play
     }
 
     /// <summary>
+    /// The screen of each `show`, in order.
+    /// </summary>
+    public static string[] Screens(string output)
+    {
+        return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+    }
+
+    /// <summary>
     /// The line that starts with this path on the screen, or null.
     /// </summary>
     public static string Line(string screen, string path)

@@ -23,14 +23,6 @@ public class SkillsAndRunesTests
         return save;
     }
 
-    /// <summary>
-    /// The screen of the first `show` after the given one (0 = the first).
-    /// </summary>
-    static string Screen(string output, int index)
-    {
-        return output.Split(new[] { "> show\n" }, System.StringSplitOptions.None)[index + 1];
-    }
-
     [Fact]
     public void UpgradingACardTakesItsCoinsAndRaisesItsLevel()
     {
@@ -41,12 +33,12 @@ public class SkillsAndRunesTests
             click Menus/UpgradeSkillMenu/Content/ConfirmButton
             wait 1
             show");
-        var menu = Screen(output, 0);
+        var menu = Play.Screens(output)[0];
         Assert.Contains("Menus/SkillsMenu/Content/Coins \"9363636\"", menu);
         Assert.Contains("Menus/UpgradeSkillMenu/Content/Name \"Sunder Lv 1\"", menu);
         Assert.Contains("Menus/UpgradeSkillMenu/Content/Materials/MaterialIcon/Quantity \"100\"", menu);
         Assert.Contains("Menus/UpgradeSkillMenu/Content/ConfirmButton/Text \"Upgrade\"", menu);
-        var screen = Screen(output, 1);
+        var screen = Play.Screens(output)[1];
         Assert.Contains("Menus/SkillsMenu/Content/Coins \"9363536\"", screen);
         Assert.Contains("Menus/SkillsMenu/Content/Cards/SkillButton/Name \"Sunder Lv 2\"", screen);
         // No further level-up below the hero's level: the menu closes.
@@ -68,10 +60,10 @@ public class SkillsAndRunesTests
             click Menus/UpgradeSkillMenu/Content/ConfirmButton
             wait 1
             show");
-        var power = Screen(output, 0);
+        var power = Play.Screens(output)[0];
         Assert.Contains("Materials/MaterialIcon/Sprite [icon-essence-power]", power);
         Assert.Contains("Materials/MaterialIcon/Quantity \"1/1\"\n", power);
-        var screen = Screen(output, 1);
+        var screen = Play.Screens(output)[1];
         Assert.Contains("SkillButton/Description \"Deal <color=green>20</color> damage", screen);
         // Power is at its cap for this level: its button (btn-up-5) gives way to the next.
         Assert.Contains("Cards/SkillButton/Buttons/PowerUpSkillButton(Clone)[1] [btn-up-3]", screen);
@@ -92,16 +84,16 @@ public class SkillsAndRunesTests
             click Menus/RuneMenu/Content/Slots/Slot1/MenuIcon(Clone)
             wait 1
             show");
-        var bag = Screen(output, 0);
+        var bag = Play.Screens(output)[0];
         Assert.Contains("Menus/RuneMenu/Content/Atk \"ATK 14\"", bag);
         Assert.Contains("Menus/RuneMenu/Content/Hp \"HP 120\"", bag);
         Assert.Contains("Menus/RuneMenu/Content/Bag/MenuIcon(Clone)/Content/Sprite [icon-rune-302]", bag);
-        var worn = Screen(output, 1);
+        var worn = Play.Screens(output)[1];
         Assert.Contains("Menus/RuneMenu/Content/Atk \"ATK 16\"", worn);
         Assert.Contains("Menus/RuneMenu/Content/Hp \"HP 125\"", worn);
         Assert.Contains("Menus/RuneMenu/Content/Slots/Slot1/MenuIcon(Clone)/Content/Sprite [icon-rune-302]", worn);
         Assert.DoesNotContain("Bag/MenuIcon", worn);
-        var off = Screen(output, 2);
+        var off = Play.Screens(output)[2];
         Assert.Contains("Menus/RuneMenu/Content/Atk \"ATK 14\"", off);
         Assert.Contains("Menus/RuneMenu/Content/Hp \"HP 120\"", off);
         Assert.Contains("Menus/RuneMenu/Content/Bag/MenuIcon(Clone)/Content/Sprite [icon-rune-302]", off);
@@ -120,12 +112,12 @@ public class SkillsAndRunesTests
             click Menus/RuneMenu/Content/Bag/MenuIcon(Clone)[1]
             wait 1
             show");
-        var three = Screen(output, 0);
+        var three = Play.Screens(output)[0];
         Assert.Contains("Menus/RuneMenu/Content/Suits \"Victor: Critical rate +10%\"", three);
         Assert.Contains("Slot2/MenuIcon(Clone)/Content/Sprite [icon-rune-303]", three);
         Assert.Contains("Menus/RuneMenu/Content/Atk \"ATK 21\"", three);
         // 305 (Glory, slot 2) sends 303 back to the bag.
-        var swapped = Screen(output, 1);
+        var swapped = Play.Screens(output)[1];
         Assert.Contains("Slot2/MenuIcon(Clone)/Content/Sprite [icon-rune-305]", swapped);
         Assert.Contains("Menus/RuneMenu/Content/Bag/MenuIcon(Clone)[1]/Content/Sprite [icon-rune-303]", swapped);
         Assert.Contains("Menus/RuneMenu/Content/Atk \"ATK 18\"", swapped);

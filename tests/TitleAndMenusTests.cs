@@ -32,13 +32,6 @@ public class TitleAndMenusTests
         return save;
     }
 
-    /// <summary>
-    /// The screen of each `show`, in order.
-    /// </summary>
-    public static string[] Screens(string output)
-    {
-        return output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
-    }
 
     [Fact]
     public void TitleBlinksThenATapShowsTheMainMenu()
@@ -82,7 +75,7 @@ public class TitleAndMenusTests
         var refocus = "key escape\nwait 1\nclick Menus/NormalDialog/Content/Button2\nwait 1\n";
         var output = Play.Run(save, "click GameStart\nwait 1\nshow\n" + refocus + "show\n" + refocus + "show\n"
             + "click Menus/MainMenu/Content/Heros/Hero2\nwait 1\nshow");
-        var screens = Screens(output);
+        var screens = Play.Screens(output);
         // First focus: hero 2 unlocks; the rune button comes straight from the saved flag.
         Assert.Contains("Content/Level \" Lv 3\"", screens[0]);
         Assert.Contains("Content/Exp value 0.2", screens[0]);
@@ -107,7 +100,7 @@ public class TitleAndMenusTests
     {
         var output = Play.Run(Seeded(), "wait 1\nkey escape\nwait 1\nshow\nclick GameStart\nwait 1\nkey escape\nwait 1\nshow\n"
             + "click Menus/NormalDialog/Content/Button2\nwait 1\nshow\nkey escape\nwait 1\nclick Menus/NormalDialog/Content/Button1\nwait 1\nshow");
-        var screens = Screens(output);
+        var screens = Play.Screens(output);
         // The title lies over the menu: Escape finds it under the ray and asks nothing.
         Assert.DoesNotContain("NormalDialog", screens[0]);
         Assert.Contains("Menus/NormalDialog/Content/Description \"Do you want to EXIT?\"", screens[1]);
@@ -126,7 +119,7 @@ public class TitleAndMenusTests
         var output = Play.Run(save, "show\nclick GameStart\nwait 1\nshow\nkey escape\nwait 1\nclick Menus/MainMenu/Content/PlayButton\n"
             + "click Menus/NormalDialog/Content/Button2\nshow\nwait 1\nclick Menus/MainMenu/Content/SkillsButton\nwait 1\nshow\n"
             + "click Menus/SkillsMenu/Content/BackButton\nwait 1\nshow");
-        var screens = Screens(output);
+        var screens = Play.Screens(output);
         // The loading menu stands over the start menu while the hero bones load.
         Assert.Contains("Menus/LoadingMenu/Content/Text \"Loading...\"", screens[0]);
         Assert.Contains("Menus/MainMenu/Content/PlayButton", screens[0]);
