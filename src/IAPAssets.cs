@@ -6,10 +6,6 @@ using Soomla.Store;
 public class IAPAssets : IStoreAssets {
     public const string DAILY_GEMS_ID = "cardwar.dailygems2";
 
-    public int GetVersion() {
-        return 1;
-    }
-
     public VirtualCurrency[] GetCurrencies() {
         return new[] {
             new VirtualCurrency("Coins", "", "currency_coins"),
@@ -26,9 +22,5 @@ public class IAPAssets : IStoreAssets {
 
     public VirtualCurrencyPack[] GetCurrencyPacks() {
         return new VirtualCurrencyPack[0];
-    }
-
-    public VirtualCategory[] GetCategories() {
-        return new VirtualCategory[0];
     }
 }

@@ -11,10 +11,7 @@ namespace Holoville.HOTween
 
 	public enum UpdateType { Update, TimeScaleIndependentUpdate }
 
-	public class TweenEvent
-	{
-		public TweenBase tween;
-	}
+	public class TweenEvent { }
 
 	// What Tweener and Sequence share: timing, callbacks, play state.
 	public abstract class TweenBase
@@ -46,7 +43,7 @@ namespace Holoville.HOTween
 			float k = duration > 0 ? Math.Min(1, (t - delay) / duration) : 1;
 			if (!Apply(k)) { killed = true; return true; }
 			if (onUpdate != null) onUpdate();
-			if (onUpdateW != null) onUpdateW(new TweenEvent { tween = this });
+			if (onUpdateW != null) onUpdateW(new TweenEvent());
 			if (k < 1) return false;
 			isComplete = true;
 			if (onComplete != null) onComplete();

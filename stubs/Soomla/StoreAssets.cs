@@ -1,18 +1,15 @@
 // Stand-in for the Soomla store's asset model (Soomla.Store): items, purchase types, market items.
-using System.Collections.Generic;
 
 namespace Soomla.Store {
     public interface IStoreAssets {
-        int GetVersion();
         VirtualCurrency[] GetCurrencies();
         VirtualGood[] GetGoods();
         VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
     }
 
     public abstract class VirtualItem {
-        public string Name, Description, ItemId;
-        protected VirtualItem(string name, string description, string itemId) { Name = name; Description = description; ItemId = itemId; }
+        public string ItemId;
+        protected VirtualItem(string name, string description, string itemId) { ItemId = itemId; }
     }
 
     public class VirtualCurrency : VirtualItem {
@@ -20,8 +17,7 @@ namespace Soomla.Store {
     }
 
     public abstract class PurchasableVirtualItem : VirtualItem {
-        public PurchaseType PurchaseType;
-        protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { PurchaseType = purchaseType; }
+        protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { }
     }
 
     public abstract class VirtualGood : PurchasableVirtualItem {
@@ -33,29 +29,20 @@ namespace Soomla.Store {
     }
 
     public class VirtualCurrencyPack : PurchasableVirtualItem {
-        public int CurrencyAmount;
-        public string CurrencyItemId;
         public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
-            : base(name, description, itemId, purchaseType) { CurrencyAmount = currencyAmount; CurrencyItemId = currencyItemId; }
+            : base(name, description, itemId, purchaseType) { }
     }
 
-    public class VirtualCategory {
-        public string Name;
-        public List<string> GoodItemIds;
-        public VirtualCategory(string name, List<string> goodItemIds) { Name = name; GoodItemIds = goodItemIds; }
-    }
 
     public abstract class PurchaseType { }
 
     public class PurchaseWithMarket : PurchaseType {
-        public MarketItem MarketItem;
-        public PurchaseWithMarket(string productId, double price) : this(new MarketItem(productId, price)) { }
-        public PurchaseWithMarket(MarketItem marketItem) { MarketItem = marketItem; }
+        public PurchaseWithMarket(string productId, double price) { }
     }
 
     public class MarketItem {
-        public string ProductId, MarketPriceAndCurrency;
+        public string MarketPriceAndCurrency;
         public double Price;
-        public MarketItem(string productId, double price) { ProductId = productId; Price = price; }
+        public MarketItem(string productId, double price) { Price = price; }
     }
 }

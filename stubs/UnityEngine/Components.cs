@@ -7,12 +7,12 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width, height;
+        public int width;
     }
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { this.width = width; }
     }
 
     public sealed class Sprite : Object
@@ -37,18 +37,7 @@ namespace UnityEngine
     {
         Vector3[] verts = { new Vector3(-0.5f, -0.5f), new Vector3(0.5f, -0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0.5f, 0.5f) };
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
-        public Bounds bounds { get; private set; }
-        public void RecalculateBounds()
-        {
-            if (verts.Length == 0) { bounds = new Bounds(); return; }
-            Vector3 a = verts[0], b = verts[0];
-            foreach (var v in verts)
-            {
-                a = new Vector3(Math.Min(a.x, v.x), Math.Min(a.y, v.y), Math.Min(a.z, v.z));
-                b = new Vector3(Math.Max(b.x, v.x), Math.Max(b.y, v.y), Math.Max(b.z, v.z));
-            }
-            bounds = new Bounds((a + b) / 2, b - a);
-        }
+        public void RecalculateBounds() { }
     }
 
     public sealed class MeshFilter : Component
@@ -57,7 +46,6 @@ namespace UnityEngine
         public Mesh mesh
         {
             get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; }
-            set { sharedMesh = value; }
         }
     }
 
@@ -93,8 +81,6 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Font() { }
-        public Font(string name) { this.name = name; }
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
     }
 
@@ -120,19 +106,15 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1, pitch = 1, time;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
+        public bool loop, mute;
+        public float volume = 1, time;
+        public void Play() { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool enabled = true;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -149,7 +131,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -161,7 +142,6 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha = 1;
         public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
     }
 }

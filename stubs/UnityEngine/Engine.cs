@@ -16,7 +16,6 @@ namespace UnityEngine
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Coroutine> routines = new List<Coroutine>();
         internal static HashSet<KeyCode> press = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        internal static string level;
         internal static int levelIndex, frameCount;
         static readonly List<string> sceneNames = new List<string>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -44,7 +43,6 @@ namespace UnityEngine
             if (!scenes.TryGetValue(name, out build)) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && g.tr.par == null && !g.asset && !g.keep) Kill(g);
-            level = name;
             levelIndex = sceneNames.IndexOf(name);
             BeginBuild();
             try { build(); } catch (Exception e) { Report(e); }
@@ -103,7 +101,6 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.unscaledTime += dt;
             Time.realtimeSinceStartup += dt;
-            Time.frameCount = frameCount;
             up = down; down = press; press = new HashSet<KeyCode>();
             for (bool again = true; again;)
             {
@@ -155,10 +152,9 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); routines.Clear(); destroyQueue.Clear(); delayed.Clear();
             scenes.Clear(); sceneNames.Clear(); resources.Clear(); built.Clear();
             press.Clear(); down.Clear(); up.Clear();
-            building = 0; inFrame = false; pendingLevel = null; level = null; levelIndex = frameCount = 0; quitRequested = false;
+            building = 0; inFrame = false; pendingLevel = null; levelIndex = frameCount = 0; quitRequested = false;
             Time.timeScale = 1;
             Time.time = Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = Time.unscaledTime = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
         }
 
         // Prints an exception the way the engine's console shows one, and lets the caller go on.
@@ -312,7 +308,7 @@ namespace UnityEngine
         }
 
         // Instantiate: copies the hierarchy, points inner references at the copy, then wakes the copy.
-        internal static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot)
+        internal static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
@@ -324,8 +320,8 @@ namespace UnityEngine
             {
                 var root = CloneTree(src.tr, null, map, pairs);
                 root.go.name = src.name + "(Clone)";
-                root.lp = place ? pos : src.tr.position;
-                root.lr = place ? rot : src.tr.rotation;
+                root.lp = src.tr.position;
+                root.lr = src.tr.rotation;
                 for (int i = 0; i < pairs.Count; i += 2) CopyFields(pairs[i], pairs[i + 1], map);
             }
             finally { EndBuild(); }

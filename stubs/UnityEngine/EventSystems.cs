@@ -18,8 +18,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position, pressPosition;
-        public int clickCount;
+        public Vector2 position;
     }
 
     public struct RaycastResult
@@ -27,9 +26,6 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public float distance;
         public int index;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class EventSystem : UIBehaviour
@@ -47,7 +43,6 @@ namespace UnityEngine.EventSystems
                 }
                 return cur;
             }
-            set { cur = value; }
         }
         void OnEnable() { cur = this; }
 
@@ -89,7 +84,7 @@ namespace UnityEngine.EventSystems
                     else continue;
                     if (b.ContainsXY(p) && !(b.min.z >= z)) z = b.min.z;
                 }
-                if (!float.IsNaN(z)) hits.Add(new RaycastResult { gameObject = g, distance = z, worldPosition = new Vector3(p.x, p.y, z), screenPosition = p });
+                if (!float.IsNaN(z)) hits.Add(new RaycastResult { gameObject = g, distance = z });
             }
             foreach (var k in t.kids.ToArray()) Walk(k, blocked, p, hits);
         }

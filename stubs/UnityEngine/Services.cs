@@ -16,19 +16,14 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Debug
     {
         static string Text(object m) { return m == null ? "Null" : m.ToString(); }
         public static void Log(object message) { Console.WriteLine("[log] " + Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.WriteLine("[warning] " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("[error] " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Engine.Report(exception); }
     }
 
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Unknown = 42 }
@@ -60,10 +55,8 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static void LoadLevel(string name) { Engine.LoadLevel(name); }
         public static void LoadLevel(int index) { Engine.LoadLevel(index); }
         public static int loadedLevel { get { return Engine.levelIndex; } }
-        public static string loadedLevelName { get { return Engine.level; } }
     }
 
     public enum KeyCode
@@ -76,16 +69,12 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { return Engine.down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return Engine.up.Contains(key); }
     }
 
     public struct RaycastHit
     {
-        public Collider collider;
-        public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics
@@ -98,34 +87,23 @@ namespace UnityEngine
             {
                 var b = c.bounds;
                 if (c.enabled && b.ContainsXY(ray.origin))
-                    l.Add(new RaycastHit { collider = c, distance = b.min.z - ray.origin.z, point = new Vector3(ray.origin.x, ray.origin.y, b.min.z) });
+                    l.Add(new RaycastHit { distance = b.min.z - ray.origin.z });
             }
             l.Sort((a, b) => a.distance.CompareTo(b.distance));
             return l.ToArray();
         }
         public static bool Raycast(Ray ray) { return RaycastAll(ray).Length > 0; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            var a = RaycastAll(ray);
-            hitInfo = a.Length > 0 ? a[0] : default(RaycastHit);
-            return a.Length > 0;
-        }
     }
 
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
-        public float orthographicSize = 5;
         public static Camera main { get { foreach (var c in Engine.Find<Camera>()) if (c.en) return c; return null; } }
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward); }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 
     public sealed class ResourceRequest : AsyncOperation
@@ -151,7 +129,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public TextAsset() { }
-        public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         public byte[] bytes { get; internal set; }
         public string text { get { return new StreamReader(new MemoryStream(bytes)).ReadToEnd(); } }
     }
@@ -163,8 +140,7 @@ namespace UnityEngine
         readonly Task task;
         byte[] data;
         string err;
-        public readonly string url;
-        public WWW(string url) { this.url = url; task = Get(url); }
+        public WWW(string url) { task = Get(url); }
         async Task Get(string u)
         {
             try
@@ -176,7 +152,6 @@ namespace UnityEngine
             catch (Exception e) { err = e.InnerException != null ? e.InnerException.Message : e.Message; }
         }
         internal bool Wait() { task.Wait(); return true; }
-        public bool isDone { get { return task.IsCompleted; } }
         public string error { get { return err; } }
         public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }

@@ -12,9 +12,8 @@ namespace UnityEngine
         internal Quaternion lr = Quaternion.identity;
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
-        public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
-        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { set { lr = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get { return par == null ? lp : par.TransformPoint(lp); }
@@ -25,11 +24,8 @@ namespace UnityEngine
             get { return par == null ? lr : par.rotation * lr; }
             set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -44,11 +40,8 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
         public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
-        public void Rotate(Vector3 eulerAngles) { lr = lr * Quaternion.Euler(eulerAngles); }
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
         public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, par)) return;
@@ -63,14 +56,7 @@ namespace UnityEngine
             }
             Engine.Refresh(gameObject);
         }
-        public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
-        public int childCount { get { return kids.Count; } }
-        public Transform GetChild(int index) { return kids[index]; }
-        public int GetSiblingIndex() { return par == null ? 0 : par.kids.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (par != null) { par.kids.Remove(this); par.kids.Insert(Mathf.Clamp(index, 0, par.kids.Count), this); } }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.par) if (t == p) return true; return false; }
+        public void SetAsLastSibling() { if (par != null) { par.kids.Remove(this); par.kids.Add(this); } }
         public Transform Find(string name)
         {
             var t = this;
@@ -101,7 +87,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = Vector2.one, pivot = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             var r = rect;
