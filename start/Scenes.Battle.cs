@@ -37,7 +37,7 @@ public static partial class Scenes
         prepare.itemsWindow = BattleParts.Window("Items", content, -6, 0.5f, 3);
         BattleParts.Template(prepare.itemsWindow, BattleParts.Row(prepare.itemsWindow.grid.transform).transform);
 
-        BattleParts.World(game, menus);
+        BattleParts.World(game);
 
         var win = Build.Menu<WinDialog>("WinDialog", menus);
         content = win.content;
@@ -95,10 +95,9 @@ public static partial class Scenes
 /// </summary>
 static class BattleParts
 {
-    public static void World(Game game, Transform menus)
+    public static void World(Game game)
     {
         var t = game.transform;
-        game.menus = menus;
         var up = Build.Obj("Anchor_Up", t, 0, 4.6f).transform;
         var settings = Build.Tk2dButton("SettingButton", up, 8.5f, 0);
         Art(settings.gameObject, "btn-settings");
@@ -284,7 +283,7 @@ static class BattleParts
             unit.audios = new List<AudioUnit>();
             if (type != Unit.act_aim)
             {
-                unit.audios.Add(new AudioUnit { audio = new AudioClip { name = "se-" + type, length = 0.5f }, delayTime = type == Unit.hit ? -0.1f : 0.05f });
+                unit.audios.Add(new AudioUnit { audio = new AudioClip { name = "se-" + type }, delayTime = type == Unit.hit ? -0.1f : 0.05f });
             }
             return unit;
         }).ToArray();

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    public static void BuildGuides(Transform menus)
+    public static void BuildGuides()
     {
         var manager = Build.Add<GuideManager>("GuideManager", null, 0, 0, -200).transform;
         var guide = Guide<NewGameGuide>("NewGameGuide", manager);
@@ -30,7 +30,6 @@ public static partial class Scenes
         var gameGuides = Build.Obj("GameGuides", game.transform, 0, 0, -200).transform;
         var first = Guide<FirstBattleGuide>("FirstBattleGuide", gameGuides);
         first.bigCards = new[] { Pointer(), Pointer(), Pointer() };
-        first.smallCards = new AutoGuideCollider[0];
         Page(first, "Intro1", Talk("guide_battle1"), Point(first.bigCards[0]), Point(first.bigCards[1]), Point(first.bigCards[2]),
             Point(Target("Menus/Game/Board/FightButton")));
         Page(first, "Intro2", Talk("guide_battle2"));

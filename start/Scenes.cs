@@ -18,7 +18,7 @@ public static partial class Scenes
         BuildMenuUI(menus);
         BuildBattle(menus);
         BuildSkills(menus);
-        BuildGuides(menus);
+        BuildGuides();
         var videos = Build.Add<RewardVideos>("RewardVideos");
         videos.rewardGems = 5;
         videos.rewardCoins = 100;

@@ -342,12 +342,12 @@ public class BattleTests
                 before = hp(screen);
                 screen = p.PlayUntil(s => hp(s) != before, step: "wait 0.1", most: 1);
                 drop = before - hp(screen);
-            } while (drop <= 0);
+                // A special card's effect (no green card in hand) is not the duel's blow: play on.
+            } while (drop <= 0 || !Regex.IsMatch(screen, "New Game Object/(physic|critical)\\(Clone\\) \"" + drop + "\""));
             Assert.Contains(p.Screens, s => s.Contains("attack01(Clone)/bone_attack01/Effect [fx-bone_attack01]"));
             Assert.Contains(p.Screens, s => s.Contains("attack01(Clone)/hit_shake/Effect [fx-hit_shake]"));
             Assert.Contains(p.Screens, s => s.Contains(G + "Hero/BonePos/Warrior bone Warrior playing attack01"));
             Assert.Contains("[log] Shake Camera", p.Output.ToString());
-            Assert.Matches("New Game Object/(physic|critical)\\(Clone\\) \"" + drop + "\"", screen);
         }
     }
 }

@@ -100,7 +100,6 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length;
     }
 
     public sealed class AudioSource : Behaviour
