@@ -331,7 +331,8 @@ public class BattleTests
     [Fact]
     public void AWonDuelPlaysItsAnimationShakesTheCameraAndShowsTheDamageDone()
     {
-        using (var p = new Player(Save()))
+        // A level-20 hero outlives the turns it may take to win a duel with a green card.
+        using (var p = new Player(Save(json => json.Replace("{\"id\":1,\"level\":1,", "{\"id\":1,\"level\":20,"))))
         {
             p.Do(Stage1 + Start);
             Func<string, int> hp = s => int.Parse(Play.Line(s, G + "Target/Content/Body(Clone)/Hud/Hp").Split('"')[1]);
@@ -340,7 +341,7 @@ public class BattleTests
             do
             {
                 before = hp(screen);
-                screen = p.PlayUntil(s => hp(s) != before, step: "wait 0.1", most: 1);
+                screen = p.PlayUntil(s => hp(s) != before, step: "wait 0.034", most: 1);
                 drop = before - hp(screen);
                 // A special card's effect (no green card in hand) is not the duel's blow: play on.
             } while (drop <= 0 || !Regex.IsMatch(screen, "New Game Object/(physic|critical)\\(Clone\\) \"" + drop + "\""));
