@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -201,8 +202,8 @@ public static class Program
     }
 
     /// <summary>
-    /// The tap the engine would deliver: nothing reaches an object that is hidden or whose canvas
-    /// group does not take input.
+    /// The tap the engine would deliver at the object's point: nothing reaches an object that is
+    /// hidden or whose canvas group does not take input.
     /// </summary>
     public static string Click(string path)
     {
@@ -218,31 +219,42 @@ public static class Program
                 return "[click] " + path + " takes no input now\n";
             }
         }
-        // As the engine's input does, a tap on a part goes to the nearest object above it that
-        // takes taps.
-        while (go.transform.parent != null && go.GetComponent<Button>() == null && go.GetComponent<IPointerClickHandler>() == null
-            && go.GetComponent<tk2dUIItem>() == null)
+        // As the engine's input does, the tap at the object's point goes to the front-most object
+        // there, and from it to the nearest object above it that takes taps.
+        var data = new PointerEventData(EventSystem.current) { position = Center(go) };
+        var hits = new List<RaycastResult>();
+        EventSystem.current.RaycastAll(data, hits);
+        if (hits.Count == 0)
+        {
+            return "[click] nothing takes taps at " + path + "\n";
+        }
+        var named = Taker(go);
+        go = Taker(hits[0].gameObject);
+        var taken = go == named ? string.Empty : "[click] the tap at " + path + " went to " + PathOf(go.transform) + "\n";
+        if (!ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler))
+        {
+            var item = go.GetComponent<tk2dUIItem>();
+            if (item == null)
+            {
+                return taken + "[click] " + PathOf(go.transform) + " does not take taps\n";
+            }
+            item.SimulateClick();
+        }
+        return taken;
+    }
+
+    static GameObject Taker(GameObject go)
+    {
+        while (go.transform.parent != null && go.GetComponent<IPointerClickHandler>() == null && go.GetComponent<tk2dUIItem>() == null)
         {
             go = go.transform.parent.gameObject;
         }
-        var data = new PointerEventData(EventSystem.current) { position = Center(go) };
-        var button = go.GetComponent<Button>();
-        if (button != null && button.enabled && button.interactable)
-        {
-            button.onClick.Invoke();
-        }
-        else if (ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler))
-        {
-        }
-        else if (go.GetComponent<tk2dUIItem>() != null)
-        {
-            go.GetComponent<tk2dUIItem>().SimulateClick();
-        }
-        else
-        {
-            return "[click] " + path + " does not take taps\n";
-        }
-        return string.Empty;
+        return go;
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? Name(t) : PathOf(t.parent) + "/" + Name(t);
     }
 
     static Vector2 Center(GameObject go)

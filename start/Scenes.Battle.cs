@@ -19,6 +19,9 @@ public static partial class Scenes
         var levels = Build.Menu<LevelsMenu2>("LevelsMenu2", menus);
         Build.Button("BackButton", levels.content, -8, 4, levels.OnClickBack);
         levels.nodesWindow = BattleParts.Window("Map", levels.content, -4, 0, 2);
+        // The map lies in front of the menu guides' boxes (Scenes.Guides.cs): the new game's guide
+        // has no page on it and leaves the first stage to the player's tap.
+        levels.nodesWindow.transform.localPosition = new Vector3(-4, 0, -900);
         var node = Build.Image("Node", levels.nodesWindow.grid.transform, "map-node-1");
         Build.UIText("No", node.transform, 0, -0.7f);
         BattleParts.Template(levels.nodesWindow, node.transform);

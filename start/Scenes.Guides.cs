@@ -9,7 +9,8 @@ public static partial class Scenes
 {
     public static void BuildGuides()
     {
-        var manager = Build.Add<GuideManager>("GuideManager", null, 0, 0, -200).transform;
+        // In front of every menu (Menus puts each 50 deeper than the one before), behind the title.
+        var manager = Build.Add<GuideManager>("GuideManager", null, 0, 0, -800).transform;
         var guide = Guide<NewGameGuide>("NewGameGuide", manager);
         Page(guide, "MainMenu", Talk("guide_welcome1", "guide_welcome2"), Point(Target("Menus/MainMenu/Content/PlayButton")));
         Page(guide, "Prepare", Talk("guide_prepare"), Point(Target("Menus/PrepareMenu/Content/StartButton")));
@@ -90,14 +91,14 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A page of steps, one child each, shown in order.
+    /// A page of steps, one child each, shown in order, each in front of the guide's box.
     /// </summary>
     static void Page(Guide guide, string name, params GameObject[] steps)
     {
         var page = Build.Add<GuidePage>(name, guide.transform).transform;
         for (int i = 0; i < steps.Length; ++i)
         {
-            var step = Build.Obj("Step" + (i + 1), page, 0, 0, -i);
+            var step = Build.Obj("Step" + (i + 1), page, 0, 0, -1 - i);
             steps[i].transform.SetParent(step.transform, false);
         }
     }

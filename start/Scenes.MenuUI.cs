@@ -71,6 +71,7 @@ public static partial class Scenes
         for (int i = 1; i <= heroBones.Length; i++)
         {
             var head = Build.Image("Hero" + i, main.herosWindow.grid.transform, "head-" + i);
+            head.gameObject.AddComponent<Button>();
             Build.Image("Checkmark", head.transform, "checkmark", 0.3f, -0.3f);
             main.herosWindow.grid.items.Add(head.transform);
         }

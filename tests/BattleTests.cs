@@ -27,7 +27,7 @@ public class BattleTests
         var save = Play.NewSave();
         Play.Run(save, "quit");
         Play.EditSave(save, json => (edit ?? (j => j))(Regex.Replace(json, "\"guides\":\\{[^}]*\\}",
-            "\"guides\":{\"NewGameGuide\":2,\"FirstBattleGuide\":2,\"ComboGuide\":2,\"UseItemGuide\":2}")));
+            "\"guides\":{\"NewGameGuide\":2,\"FirstBattleGuide\":2,\"ComboGuide\":2,\"UseItemGuide\":2,\"FeatureGuide\":2}")));
         return save;
     }
 

@@ -10,7 +10,9 @@ public class DataAndSaveTests
     public void TheFirstStartMakesANewSave()
     {
         var save = Play.NewSave();
-        var screen = Play.Screen(Play.Run(save, "click GameStart\nwait 1\nclick Menus/MainMenu/Content/PlayButton\nwait 3\nshow"));
+        // The new game's guide covers the menu: two taps read its welcome, the third its pointer passes on.
+        var screen = Play.Screen(Play.Run(save, "click GameStart\nwait 1\n" + string.Concat(Enumerable.Repeat("click Menus/MainMenu/Content/PlayButton\n", 3))
+            + "wait 3\nshow"));
         Assert.Contains("Menus/MainMenu/Content/Coins \"9363636\"", screen);
         Assert.Contains("Menus/MainMenu/Content/Diamonds \"363636\"", screen);
         Assert.Contains("Heros/Hero1 [head-1]", screen);

@@ -75,6 +75,35 @@ public class GuideTests
     }
 
     [Fact]
+    public void ATapGoesToWhatLiesInFrontOfTheNamedObject()
+    {
+        const string play = "click Menus/MainMenu/Content/PlayButton\n";
+        var output = Play.Run(Play.NewSave(), "wait 1\n" + play + "wait 2\n" + play + "wait 3\nshow");
+        // The title takes the first tap; the welcome page's box, the second.
+        Assert.Contains("[click] the tap at Menus/MainMenu/Content/PlayButton went to GameStart\n", output);
+        Assert.Contains("went to GuideManager/NewGameGuide/MainMenu/Step1/Dialog\n", output);
+        Assert.Contains("GuideManager/NewGameGuide/MainMenu/Step1/Dialog/Text \"Tap Play to enter the dungeon.", Play.Screen(output));
+        Assert.DoesNotContain("LevelsMenu2", output);
+    }
+
+    [Fact]
+    public void TheFeatureGuidePointsAtAnUnlockedHeroHead()
+    {
+        var save = TitleAndMenusTests.Seeded(j =>
+        {
+            j["guides"]["FeatureGuide"] = 0;
+            j["heroMgr"]["heroDatas"][0]["level"] = 3;
+        });
+        const string hero2 = "click Menus/MainMenu/Content/Heros/Hero2\n";
+        var screens = Screens(Play.Run(save, "click GameStart\nwait 2\n" + hero2 + hero2 + "wait 1\nkey escape\nwait 1\nshow"));
+        Assert.Contains("the tap at Menus/MainMenu/Content/Heros/Hero2 went to GuideManager/FeatureGuide/MainMenu/Step2/Pointer\n", screens[0]);
+        Assert.Contains("Menus/MainMenu/Content/Heros/Hero2/Checkmark", screens[1]);
+        Assert.Contains("BonePos/Hunter bone Hunter", screens[1]);
+        Assert.DoesNotContain("GuideManager/", screens[1]);
+        Assert.Contains("Menus/NormalDialog/Content/Description \"Do you want to EXIT?\"", screens[1]);
+    }
+
+    [Fact]
     public void MenuGuidesStartWhenTheirFeaturesOpen()
     {
         // A level-2 hero who owns a rune; the battle's own tutorials are done.

@@ -49,7 +49,7 @@ public class TitleAndMenusTests
     [Fact]
     public void MainMenuShowsTheSavedHeroAndALockedHeroTellsHowToUnlockIt()
     {
-        var screen = Play.Screen(Play.Run(Play.NewSave(), "click GameStart\nwait 1\nclick Menus/MainMenu/Content/Heros/Hero2\nshow"));
+        var screen = Play.Screen(Play.Run(Seeded(), "click GameStart\nwait 1\nclick Menus/MainMenu/Content/Heros/Hero2\nshow"));
         foreach (var line in new[] { "Diamonds \"363636\"", "Level \" Lv 1\"", "Exp value 0", "Atk \"ATK 12\"", "Def \"DEF 4\"", "Hp \"HP 110\"",
             "BonePos/Warrior bone Warrior playing idle01", "Heros/Hero1 [head-1]", "Heros/Hero1/Checkmark", "Heros/Hero2 [head-2-disabled]",
             "Heros/Hero3 [head-3-disabled]" })
