@@ -62,6 +62,7 @@ public class MainMenu : MonoBehaviour {
 					Tips.Instance.Show(string.Format(Languege.GetString("Get Gems x {0:0}"),100));
 					AudioManager.Play("se-gold",1);
 				}
+				TimeClient.Instance.SyncTime(null, true);
 		}
 
 		void OnEnter() {

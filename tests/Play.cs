@@ -16,6 +16,12 @@ public static class Play
         return dir;
     }
 
+    /// <summary>
+    /// A port of this machine that nothing listens on: the game's time sync at the start finds no
+    /// server there.
+    /// </summary>
+    public static readonly string NoTimeServer = "http://127.0.0.1:" + ServicesTests.FreePort() + "/time";
+
     public static string Run(string save, string commands, string language = null, string timeServer = null, string network = null)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"")
@@ -28,7 +34,7 @@ public static class Play
         };
         start.Environment["GAME_SAVE_DIR"] = save;
         start.Environment["GAME_LANGUAGE"] = language ?? "English";
-        start.Environment["GAME_TIME_SERVER"] = timeServer;
+        start.Environment["GAME_TIME_SERVER"] = timeServer ?? NoTimeServer;
         start.Environment["GAME_NETWORK"] = network;
         using (var process = Process.Start(start))
         {

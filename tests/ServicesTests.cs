@@ -34,7 +34,7 @@ public class ServicesTests
         }
     }
 
-    static int FreePort()
+    public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -83,6 +83,25 @@ public class ServicesTests
         Assert.False(Sync("http://127.0.0.1:" + FreePort() + "/time", true));
         Assert.False(Menus.Instance.menus["NormalDialog"].gameObject.activeSelf);
         Assert.Equal(DateTime.MinValue, UserData.Instance.timeMgr.serverTime);
+    }
+
+    [Fact]
+    public void TheStartSyncsTheServerTimeQuietly()
+    {
+        var save = Play.NewSave();
+        Func<DateTime> serverTime = () => (DateTime)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(save, "userdata.bin")))["timeMgr"]["serverTime"];
+        using (var server = new TimeServer("another key"))
+        {
+            var screen = Play.Screen(Play.Run(save, "click GameStart\nwait 3\nshow", timeServer: server.Url));
+            Assert.Contains("Menus/MainMenu/Content/PlayButton", screen);
+            Assert.DoesNotContain("NormalDialog", screen);
+        }
+        Assert.Equal(DateTime.MinValue, serverTime());
+        using (var server = new TimeServer(TimeClient.key))
+        {
+            Play.Run(save, "wait 3", timeServer: server.Url);
+        }
+        Assert.InRange(serverTime(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
     }
 
     [Fact]

@@ -12,6 +12,7 @@ public static class World
     {
         var save = Play.NewSave();
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", save);
+        Environment.SetEnvironmentVariable("GAME_TIME_SERVER", Environment.GetEnvironmentVariable("GAME_TIME_SERVER") ?? Play.NoTimeServer);
         Engine.Reset();
         typeof(UserData).GetField("file", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Languege.STRINGS = null;
