@@ -36,6 +36,11 @@ public class Board : Singleton<Board> {
 		cm1.fightButton.GetComponent<tk2dUIItem>().OnClickUIItem += item => cm1.ChooseDone();
 	}
 
+	// Leaving a battle mid-choice hides the game, and with it ends the turn that showed the selector.
+	void OnDisable() {
+		cm1.modeSelector.gameObject.SetActive(false);
+	}
+
 	bool over { get { return cm1.host.dead || cm2.host.dead; } }
 
 	public void StartBoard() {

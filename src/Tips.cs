@@ -1,19 +1,25 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 /// <summary>
-/// Shows a short message for duration seconds of real time, then hides it; a new message replaces
-/// the one showing. Makes its own Text when none is set.
+/// Shows each message it is given for duration seconds of real time, one after the other, then
+/// hides. Makes its own Text when none is set.
 /// </summary>
 public class Tips : SingletonAuto<Tips> {
     public Text text;
     public float duration = 2;
     float left;
+    Queue<string> waiting = new Queue<string>();
 
     public void Show(string message) {
         if (text == null) {
             text = new GameObject("Text", typeof(RectTransform)).AddComponent<Text>();
             text.transform.SetParent(transform, false);
+        }
+        if (left > 0) {
+            waiting.Enqueue(message);
+            return;
         }
         text.text = message;
         text.gameObject.SetActive(true);
@@ -22,7 +28,11 @@ public class Tips : SingletonAuto<Tips> {
 
     void Update() {
         if (left > 0 && (left -= Time.unscaledDeltaTime) <= 0) {
-            text.gameObject.SetActive(false);
+            if (waiting.Count > 0) {
+                Show(waiting.Dequeue());
+            } else {
+                text.gameObject.SetActive(false);
+            }
         }
     }
 }

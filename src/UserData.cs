@@ -208,6 +208,7 @@ public class UserData
     public void AddDiamond(int value, bool save = true)
     {
         StoreInventory.GiveItem("currency_gems", value);
+        Save(save);
     }
     
     public HeroManager heroMgr = new HeroManager();

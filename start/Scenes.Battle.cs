@@ -119,6 +119,7 @@ static class BattleParts
         var warning = Build.TextMesh("Text", game.bossComing);
         warning.text = "BOSS";
         warning.gameObject.AddComponent<TextOutline>();
+        warning.gameObject.AddComponent<LangText>();
         game.textPos = Build.Obj("TextPos", t, 0, 2, -5).transform;
         Build.Add<CameraShake>("Camera", t);
 

@@ -103,7 +103,7 @@ public static partial class Scenes
             return;
         }
         var c = Build.Menu<Menu>("LoadingMenu", menus).content;
-        Build.Image("Loading", c, "loading");
+        Build.Image("Loading", c, "loading").gameObject.AddComponent<LangImageUI>();
         Build.UIText("Text", c, 0, -1).text = "Loading...";
         c.Find("Text").gameObject.AddComponent<LangTextUI>();
 

@@ -103,7 +103,8 @@ public class BattleTests
             Assert.Contains(Map + "[3] [map-node-3]", p.Show());
             p.Do(Stage3Start);
             Shows(p.Show(), Prep + "Ticket \"x 1\"", Rows + "[1]/Own/Text \"X 2\"", Rows + "[2]/Name \"Great Potion\"", Rows + "[2]/Diamonds/Text \"5\"");
-            p.Do("click " + Rows + "[4]\n" + Start);
+            // The tip comes after the one about tickets.
+            p.Do("click " + Rows + "[4]\n" + Start + "wait 2");
             Assert.Contains("Tips/Text \"Not enough coins\"", p.Show());
             p.Do("click " + Rows + "[4]\nwait 3\n" + Start);
             Shows(p.Show(), "Tips/Text \"Not enough tickets\"", Prep + "StartButton");
@@ -325,6 +326,19 @@ public class BattleTests
             Assert.Contains(Main + "PlayButton", screen);
             p.Do("click Menus/MainMenu/Content/PlayButton\nwait 3");
             Assert.Contains(Map + "[1]", p.Show());
+            // The selector left up mid-choice is gone while the hero runs in to the next battle.
+            p.Do("click " + Map + "[1]\nwait 1\n" + Start + "wait 1");
+            Assert.DoesNotContain(Board + "ModeSelector", p.Show());
+        }
+    }
+
+    [Fact]
+    public void TheBossWarningIsInTheSystemLanguage()
+    {
+        using (var p = new Player(Save(json => json.Replace("{\"id\":1,\"level\":1,", "{\"id\":1,\"level\":20,")), "Chinese"))
+        {
+            p.Do(Stage1 + Start);
+            Assert.Contains(G + "BossComing/Text \"首领\"", p.PlayUntil(G + "BossComing/Text"));
         }
     }
 
@@ -363,14 +377,15 @@ sealed class Player : IDisposable
     public readonly StringBuilder Output = new StringBuilder();
     public readonly List<string> Screens = new List<string>();
 
-    public Player(string save)
+    public Player(string save, string language = "English")
     {
         var start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false, WorkingDirectory = save,
         };
         start.Environment["GAME_SAVE_DIR"] = save;
-        start.Environment["GAME_LANGUAGE"] = "English";
+        start.Environment["GAME_LANGUAGE"] = language;
+        start.Environment["GAME_TIME_SERVER"] = Play.NoTimeServer;
         process = Process.Start(start);
         process.StandardError.ReadToEndAsync();
     }

@@ -51,6 +51,7 @@ public class DataAndSaveTests
         var output = Play.Run(save, "show\nclick GameStart\nwait 1\nclick Menus/MainMenu/Content/Heros/Hero2\n"
             + "click Menus/MainMenu/Content/SkillsButton\nwait 1\nshow", "Chinese");
         Assert.Contains("GameStart/TapStart [tap-start-cn]", output);
+        Assert.Contains("Menus/LoadingMenu/Content/Loading [loading-cn]", output);
         Assert.Contains("Menus/MainMenu/Content/PlayButton/Text \"开始\"", output);
         var screen = Play.Screen(output);
         Assert.Contains("Tips/Text \"战士达到3级解锁猎人。\"", screen);

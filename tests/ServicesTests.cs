@@ -133,22 +133,24 @@ public class ServicesTests
     public void ACachedRewardVideoGrantsItsRewards()
     {
         var save = Play.NewSave();
-        var output = Play.Run(save, "click GameStart\nsend RewardVideos Show\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow", network: "lan");
-        var screen = Play.Screen(output);
-        Assert.Contains("Menus/MainMenu/Content/Coins \"9363736\"", screen);
-        Assert.Contains("Menus/MainMenu/Content/Diamonds \"363641\"", screen);
+        var output = Play.Run(save, "click GameStart\nsend RewardVideos Show\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow\nwait 2\nshow", network: "lan");
+        var screens = Play.Screens(output);
+        Assert.Contains("Menus/MainMenu/Content/Coins \"9363736\"", screens[0]);
+        Assert.Contains("Menus/MainMenu/Content/Diamonds \"363641\"", screens[0]);
+        // Both tips show, one after the other.
+        Assert.Contains("Tips/Text \"Get Gems x 5\"", screens[0]);
+        Assert.Contains("Tips/Text \"Get Coins x 100\"", screens[1]);
 
         // Off a LAN nothing is cached, so nothing is shown or granted.
-        screen = Play.Screen(Play.Run(Play.NewSave(), "click GameStart\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow"));
+        var screen = Play.Screen(Play.Run(Play.NewSave(), "click GameStart\nsend RewardVideos Cache\nsend RewardVideos Show\nwait 1\nshow"));
         Assert.Contains("Menus/MainMenu/Content/Coins \"9363636\"", screen);
     }
 
     [Fact]
     public void AReviewIsRewardedOnceWithATip()
     {
-        var save = Play.NewSave();
-        Play.Run(save, "quit");
-        Play.EditSave(save, json => json.Replace("\"reviewing\":false", "\"reviewing\":true"));
+        // Tutorials done: nothing else at the start writes the save.
+        var save = TitleAndMenusTests.Seeded(j => j["reviewing"] = true);
         var screen = Play.Screen(Play.Run(save, "click GameStart\nwait 1\nshow"));
         Assert.Contains("Tips/Text \"Get Gems x 100\"", screen);
         Assert.Contains("Menus/MainMenu/Content/Diamonds \"363736\"", screen);
