@@ -6,7 +6,8 @@ public class AnimationPackage : MonoBehaviour {
 	public AnimationUnit[] animSequence;
 	/// <summary>
 	/// Plays units in order and calls doEffect once, at the first hit-type unit or, if none, at the
-	/// end; the package destroys itself when every unit has reported finished.
+	/// end; the package destroys itself when every unit has reported finished, or, with no units,
+	/// the frame after the effect.
 	/// </summary>
 	public IEnumerator PlayPackage(Transform caster, Transform target,
 	                               Body host, Body targetBody, Func<HitResult> doEffect=null){
@@ -64,6 +65,9 @@ public class AnimationPackage : MonoBehaviour {
 			hit = true;
 			doEffect();
 		}
+		if(animSequence == null || animSequence.Length == 0){
+			StartCoroutine(SelfDestroy());
+		}
 	}
 	IEnumerator SelfDestroy(){
 		yield return null;
@@ -108,7 +112,10 @@ public class AnimationPackage : MonoBehaviour {
 				}
 				if(ShouldDuplicate(anim.type)){
 					// Effects that land on each target are cloned per target; with zero targets
-					// units[0] throws.
+					// there is nothing to play.
+					if(targets.Length == 0){
+						continue;
+					}
 					AnimationUnit[] units = new AnimationUnit[targets.Length];
 					units[0] = anim;
 					for(int i=1; i < targets.Length; ++i){

@@ -133,7 +133,7 @@ public class AnimationUnit : MonoBehaviour
             var count = 0;
             foreach (var item in effect.GetComponentsInChildren<SpriteRenderer>(true)) {
                 item.sortingLayerName = sortingLayer;
-                item.sortingOrder += count;
+                item.sortingOrder += count++;
             }
         }
         

@@ -81,7 +81,8 @@ public class AutoGuideCollider : MonoBehaviour
         } else
             return;
 
-        Vector3 center = bounds.center;
+        // The bounds are in world space; the guide's position is kept in its parent's space.
+        Vector3 center = transform.parent == null ? bounds.center : transform.parent.InverseTransformPoint(bounds.center);
         center.z = 0;
         Vector3 size = bounds.size;
         size.z = 0;

@@ -102,10 +102,8 @@ public class Board : Singleton<Board> {
 		cm1.CalcWeight();
 		cm2.CalcWeight();
 		bool d1 = Duels(cm1), d2 = Duels(cm2);
-		cm1.fullLose = cm2.isCombo;
-		cm2.fullLose = cm1.isCombo;
-		cm1.AssignAction(d1 && (!d2 || cm1.weight > cm2.weight));
-		cm2.AssignAction(d2 && (!d1 || cm2.weight > cm1.weight));
+		cm1.AssignAction(d1 && (!d2 || cm1.weight > cm2.weight), cm2.isCombo);
+		cm2.AssignAction(d2 && (!d1 || cm2.weight > cm1.weight), cm1.isCombo);
 
 		yield return StartCoroutine(Phase(cm => cm.specialPhaseAction, false));
 		yield return StartCoroutine(Phase(cm => cm.weightPhaseAction, true));

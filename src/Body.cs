@@ -416,8 +416,8 @@ public class Body : MonoBehaviour
 		}
 
 		// The counter is disarmed before it fires, so the attack it starts cannot trigger it
-		// again. It needs real damage taken this hit and is skipped for self-hits.
-		if (tempFightBackRate >= 0 && !dead && tempDamage > 0 && from != this)
+		// again. It needs real damage taken this hit and an attacker other than itself.
+		if (tempFightBackRate >= 0 && !dead && tempDamage > 0 && from != null && from != this)
 		{
 			var fdmg = tempFightBackRate;
 			tempFightBackRate = -1;
@@ -437,7 +437,7 @@ public class Body : MonoBehaviour
 
 		// Drain heals the attacker by a share of the damage this hit caused, e.g. 30 damage at
 		// rate 0.5 heals 15.
-		if (from.tempDrainRate > 0 && !from.dead && tempDamage > 0 && from != this)
+		if (from != null && from.tempDrainRate > 0 && !from.dead && tempDamage > 0 && from != this)
 		{
 			yield return StartCoroutine(from.Heal(Utils.RoundToInt(tempDamage * from.tempDrainRate)));
 		}

@@ -634,11 +634,11 @@ public class CardsManager : MonoBehaviour {
         if (type == Model.CardType.Card_Blue) {
             weightPhaseAction += BlueWin;
             this.duelwin = false;
-            // This only sets the local parameter; the fullLose field is not changed here.
-            fullLose = true;
+            this.fullLose = true;
             return;
         }
         duelwin = isWin;
+        this.fullLose = fullLose;
         weightPhaseAction += CalcWeightAction;
         duelPhaseAction += DuelAction;
         if (duelwin) {

@@ -91,14 +91,15 @@ public class EffectManager {
 			break;
 		case Model.EffectType.Counter: 
 			effect = (b1, b2) => {
+				// A copy per use, so a non-hero's bonus applies once and the status undoes what it
+				// applied.
+				var amount = value;
 				if (!b1.info.desc.isHero) {
-					// This multiplies the captured value, so a non-hero's bonus compounds every
-					// time the same returned function runs.
-					value *= b1.info.propBonus;
+					amount *= b1.info.propBonus;
 				}
 				// Fight-back strength is twice the value, while the defence bonus below uses the
 				// value once.
-				b1.FightBack(2 * value);
+				b1.FightBack(2 * amount);
 				// The status lasts 1 turn. The first callback undoes the defence gain and returns
 				// the pose to idle, and the second applies the gain. These two callbacks must stay
 				// an exact inverse pair.
@@ -106,10 +107,10 @@ public class EffectManager {
 					null,
 					(b) => {
 						b.bone.PlayCrossFade("idle01", 0.3f);
-						b.def.CancelEnhance(0, value);
+						b.def.CancelEnhance(0, amount);
 					},
 					(b) => {
-						b.def.Enhance(0, value);
+						b.def.Enhance(0, amount);
 					}
 				));
 				return HitResult.hit;
@@ -360,13 +361,13 @@ public class EffectManager {
 				// show a miss or dodge.
 				HitResult hitResult = b2.CalcHit(b1);
 				if (hitResult == HitResult.hit) {
-
+					var amount = value;
 					if (!b1.info.desc.isHero) {
-						value *= b1.info.propBonus;
+						amount *= b1.info.propBonus;
 					}
 					// A critical hit, with chance crt, doubles the damage multiplier.
 					int atkMul = Random.value < b1.crt ? 2 : 1;
-					b1.StartCoroutine(b1.PlayAttack(b2, hitResult, b2.Damage(b1.atk.IntValue + value, atkMul)));
+					b1.StartCoroutine(b1.PlayAttack(b2, hitResult, b2.Damage(b1.atk.IntValue + amount, atkMul)));
 				}
 				return hitResult;
 			};
@@ -404,12 +405,13 @@ public class EffectManager {
 			break;
 		case Model.EffectType.Explode: 
 			effect = (b1, b2) => {
+				var amount = value;
 				if (!b1.info.desc.isHero) {
-					value *= b1.info.propBonus;
+					amount *= b1.info.propBonus;
 				}
 				// Deals the same share of the user's max HP to both sides. Example: hpMax 200,
 				// value 0.3 deals 60 to each.
-				b1.StartCoroutine(b1.PlayAttack(b2, HitResult.hit, b2.Damage(b1.hpMax.IntValue * value), b1.Damage(b1.hpMax.IntValue * value)));
+				b1.StartCoroutine(b1.PlayAttack(b2, HitResult.hit, b2.Damage(b1.hpMax.IntValue * amount), b1.Damage(b1.hpMax.IntValue * amount)));
 				return HitResult.hit;
 			};
 			break;

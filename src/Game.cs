@@ -141,13 +141,11 @@ public class Game : Singleton<Game>{
 		Menus.Show(loseDialog);
 		loseDialog.HideButton(0, sceneInfo.ticket != 0);		
 		
-		// heroLevel reads winDialog.oldLevel, which GameWin sets, so on a loss it holds whatever
-		// an earlier win left there.
 		SingletonAuto<FlurryManager>.Instance.LogEvent("level_end", 
 			new Dictionary<string, string>(){
 				{"difficulty", sceneInfo.desc.difficulty.ToString()},
 				{"level", sceneInfo.desc.level.ToString()},
-				{"heroLevel", winDialog.oldLevel.ToString()},
+				{"heroLevel", heroInfo.level.ToString()},
 				{"heroJob", heroInfo.id.ToString()},
 				{"won", "0"}
 			});

@@ -445,7 +445,7 @@ public class CardInfo {
         des = IntUpgrade(des, "<rate2>", value * 2f + hostinfo.atk.IntValue, desc.valueLevel * 2);
         des = IntUpgrade(des, "<value>", value, desc.valueLevel);
         des = IntNormal(des, "<seal>", 3 + power);
-        des = PercentUpgrade(des, "<sealR>", 0.1f + level / 100f, level / 100f);
+        des = PercentUpgrade(des, "<sealR>", 0.1f + level / 100f, 1 / 100f);
         des = IntUpgrade(des, "<sunder>", Mathf.Max(1, level) + 1, 1);
         des = IntUpgrade(des, "<dot>", EffectManager.Dot(5, level, power), EffectManager.Dot(5, level + 1, power) - EffectManager.Dot(5, level, power));
         des = StringReplace(des);

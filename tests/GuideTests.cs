@@ -207,6 +207,21 @@ public class GuideRuleTests
     }
 
     [Fact]
+    public void APointerLiesOverItsTargetUnderAMovedParent()
+    {
+        World.Start();
+        Program.Find("GuideManager").transform.position = new Vector3(3, -2, -800);
+        Program.Run("click GameStart");
+        Program.Run("wait 2");
+        Program.Run("click GuideManager/NewGameGuide/MainMenu/Step1/Dialog");
+        Program.Run("click GuideManager/NewGameGuide/MainMenu/Step1/Dialog");
+        Assert.Equal("[click] the tap at Menus/MainMenu/Content/PlayButton went to GuideManager/NewGameGuide/MainMenu/Step2/Pointer\n",
+            Program.Run("click Menus/MainMenu/Content/PlayButton"));
+        Program.Run("wait 3");
+        Assert.Contains("Menus/LevelsMenu2/Content/Map/Grid/Node(Clone)", Program.Show());
+    }
+
+    [Fact]
     public void APointRunsTheGuideInProgressElseTheFirstWaiting()
     {
         Engine.Reset();
